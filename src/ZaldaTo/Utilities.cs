@@ -549,7 +549,7 @@ namespace ZaldaTo
                 {
                 if (process.ProcessName.ToUpper().Contains(name.ToUpper()))
                     {
-                    if (!process.ProcessName.ToUpper().Contains("tm"))
+                    if (!process.ProcessName.ToUpper().Contains("TM"))
                         {
                         return true;
                         }

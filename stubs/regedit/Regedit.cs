@@ -80,7 +80,7 @@ namespace Regedit
                 else if (line.StartsWith("\"") && key != null)
                 {
                     int end;
-                    string valueName = Unquote(line, 0, out end);
+                    string valueName = Unquote(line, out end);
                     string data = line.Substring(end + 2);
                     if (data.StartsWith("dword:"))
                     {
@@ -88,7 +88,7 @@ namespace Regedit
                     }
                     else
                     {
-                        key.SetValue(valueName, Unquote(data, 0, out end), RegistryValueKind.String);
+                        key.SetValue(valueName, Unquote(data, out end), RegistryValueKind.String);
                     }
                 }
             }
@@ -116,12 +116,12 @@ namespace Regedit
         }
 
         /// <summary>
-        /// Reads the quoted text that starts at start; end is left at its closing quote.
+        /// Reads the quoted text that starts the line; end is left at its closing quote.
         /// </summary>
-        private static string Unquote(string line, int start, out int end)
+        private static string Unquote(string line, out int end)
         {
             var text = new StringBuilder();
-            for (end = start + 1; line[end] != '"'; end++)
+            for (end = 1; line[end] != '"'; end++)
             {
                 if (line[end] == '\\')
                 {

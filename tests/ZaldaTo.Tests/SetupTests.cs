@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Security;
@@ -41,7 +42,7 @@ namespace ZaldaTo.Tests
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(folder, program)));
                 File.WriteAllText(Path.Combine(folder, program), "#!/bin/sh\necho \"$0\" >> \"" + marker + "\"\n");
-                Process("chmod", "+x \"" + Path.Combine(folder, program) + "\"");
+                Process.Start("chmod", "+x \"" + Path.Combine(folder, program) + "\"").WaitForExit();
             }
             // Stored with '/': a launch path with backslashes does not start under Mono.
             using (RegistryKey key = Registry.LocalMachine.CreateSubKey(SetupConstants.DorlerenRegKey + product))
@@ -81,11 +82,6 @@ namespace ZaldaTo.Tests
             Assert.Matches(time + "Setup failed$", lines[1]);
             Assert.Matches(time + "At .*" + nameof(LogLinesCarryTheirTime), lines[2]);
             Assert.Matches(time + @"\*\*Application issue - exiting app\.\.\.$", lines.Last());
-        }
-
-        private static void Process(string program, string arguments)
-        {
-            System.Diagnostics.Process.Start(program, arguments).WaitForExit();
         }
 
         private static string[] Lines(string file)

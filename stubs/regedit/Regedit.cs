@@ -30,7 +30,8 @@ namespace Regedit
 
         private static int Export(string file, string keyName)
         {
-            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(SubKey(keyName)))
+            string subKey = SubKey(keyName);
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(subKey))
             {
                 if (key == null)
                 {
@@ -38,7 +39,7 @@ namespace Regedit
                     return 1;
                 }
                 var text = new StringBuilder("Windows Registry Editor Version 5.00\r\n");
-                Write(text, key, Root + SubKey(keyName));
+                Write(text, key, Root + subKey);
                 File.WriteAllText(file, text.ToString(), Encoding.Unicode);
             }
             return 0;

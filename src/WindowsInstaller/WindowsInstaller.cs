@@ -84,7 +84,7 @@ namespace WindowsInstaller
 
         /// <summary>
         /// Many values below share bits with others; their meaning depends on the control type. For
-        /// example, MultiLine and Progress95 are both 0x1000, and FixedSize and UsersLanguage are
+        /// example, MultiLine and Progress95 are both 0x10000, and FixedSize and UsersLanguage are
         /// both 0x100000. Decode a flag only together with its control type.
         /// </summary>
         FixedSize = 0x00100000,
@@ -107,11 +107,11 @@ namespace WindowsInstaller
         UsersLanguage = 0x00100000,
 
         // Text Control
-        MultiLine = 0x00001000,
+        MultiLine = 0x00010000,
         PasswordInput = 0x00200000,
 
         // Progress Control
-        Progress95 = 0x00001000,
+        Progress95 = 0x00010000,
 
         // Volume CostingComboBox
         RemovableVolume = 0x00010000,
@@ -263,7 +263,7 @@ namespace WindowsInstaller
         Direct = 2,
         Create = 3,
         CreateDirect = 4,
-        PatchFile = 8
+        PatchFile = 16
     }
 
     /// <summary>

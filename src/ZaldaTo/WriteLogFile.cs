@@ -57,14 +57,19 @@ namespace ZaldaTo
                 // The timestamps for this entry are formatted under en-us; the previous culture
                 // comes back below.
                 Thread.CurrentThread.CurrentCulture = new CultureInfo("en-us");
-                using (var writer = new StreamWriter(File.Open(SLogFilePath, FileMode.Append)))
+                try
                 {
-                    writer.WriteLine(FormatMessage(ex.Message));
-                    writer.WriteLine(FormatMessage("At " + ex.TargetSite));
-                    writer.WriteLine(FormatMessage(ex.StackTrace));
+                    using (var writer = new StreamWriter(File.Open(SLogFilePath, FileMode.Append)))
+                    {
+                        writer.WriteLine(FormatMessage(ex.Message));
+                        writer.WriteLine(FormatMessage("At " + ex.TargetSite));
+                        writer.WriteLine(FormatMessage(ex.StackTrace));
+                    }
                 }
-
-                Thread.CurrentThread.CurrentCulture = prevCulture;
+                finally
+                {
+                    Thread.CurrentThread.CurrentCulture = prevCulture;
+                }
             }
         }
 

@@ -33,6 +33,7 @@ namespace ZaldaTo
             if (key2 != null)
                 {
                 regValue = key2.GetValue("InstallDir");
+                key2.Close();
                 }
 
             // check if registry value empty or missing
@@ -46,9 +47,9 @@ namespace ZaldaTo
                         {
                         // Writing under HKLM needs administrator rights. A failure is only logged,
                         // so the setup continues without the value.
-                        key2 = Registry.LocalMachine.CreateSubKey(SetupConstants.DorlerenRegKey);
-                        key2 = Registry.LocalMachine.CreateSubKey(SetupConstants.DorlerenRegKey + @"Mapsource\");
-                        key2 = Registry.LocalMachine.CreateSubKey(SetupConstants.DorlerenRegKey + @"Mapsource\Products\");
+                        Registry.LocalMachine.CreateSubKey(SetupConstants.DorlerenRegKey).Close();
+                        Registry.LocalMachine.CreateSubKey(SetupConstants.DorlerenRegKey + @"Mapsource\").Close();
+                        Registry.LocalMachine.CreateSubKey(SetupConstants.DorlerenRegKey + @"Mapsource\Products\").Close();
 
                         // CreateSubKey's handle is not used for the write; the key is reopened
                         // with write access before SetValue.
@@ -74,6 +75,7 @@ namespace ZaldaTo
             if (key5 != null)
                 {
                 dorlerenRegValue = key5.GetValue("InstallDir");
+                key5.Close();
                 }
 
             // Same rule as above, with the default folder being ProgramFilesPath plus "BaseCamp\".
@@ -81,8 +83,8 @@ namespace ZaldaTo
                 {
                 try
                     {
-                    key5 = Registry.LocalMachine.CreateSubKey(SetupConstants.DorlerenRegKey);
-                    key5 = Registry.LocalMachine.CreateSubKey(SetupConstants.DorlerenRegKey + @"BaseCamp\");
+                    Registry.LocalMachine.CreateSubKey(SetupConstants.DorlerenRegKey).Close();
+                    Registry.LocalMachine.CreateSubKey(SetupConstants.DorlerenRegKey + @"BaseCamp\").Close();
                     RegistryKey key6 = Registry.LocalMachine.OpenSubKey(SetupConstants.DorlerenRegKey + @"BaseCamp\", true);
                     key6.SetValue("InstallDir", SetupConstants.ProgramFilesPath + "BaseCamp\\", RegistryValueKind.String);
                     key6.Close();
@@ -408,6 +410,7 @@ namespace ZaldaTo
                 {
                 RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\MediaPlayer\PlayerUpgrade");
                 object xVersion = key.GetValue("PlayerVersion");
+                key.Close();
                 if (key != null && xVersion != null)
                     {
                     string version = xVersion.ToString();
@@ -591,7 +594,7 @@ namespace ZaldaTo
 
         public static void RemoveMSIByGUID(string strProdGUID)
             {
-            Process myProcess;
+            Process myProcess = null;
             try
                 {
                 myProcess = new Process();
@@ -602,13 +605,19 @@ namespace ZaldaTo
                 myProcess.Start();
                 myProcess.WaitForInputIdle(); // make sure installer catches up
                 myProcess.WaitForExit();
-                myProcess.Close();
                 }
             catch (Exception ex)
                 {
                 // Every failure, whatever its cause, is logged with this message.
                 WriteLogFile.Log(strProdGUID + " does not exist and cannot be removed");
                 WriteLogFile.Log(ex);
+                }
+            finally
+                {
+                if (myProcess != null)
+                    {
+                    myProcess.Close();
+                    }
                 }
             }
 
@@ -707,6 +716,7 @@ namespace ZaldaTo
                     {
                     try
                         {
+                        key.Close();
                         key = Registry.LocalMachine.CreateSubKey(regKey);
                         
 
@@ -728,6 +738,7 @@ namespace ZaldaTo
                     {
                     // A stored value is returned as-is, with no trailing separator added.
                     installDir = regValue.ToString();
+                    key.Close();
                     WriteLogFile.Log("Install Directory: " + installDir);
                     }
                 }

@@ -109,7 +109,10 @@ namespace ZaldaTo.Tests
 
         private static string InstallDir(string name)
         {
-            return TestEnvironment.RegistryValue(Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH"), name, "InstallDir");
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(name))
+            {
+                return (string)key.GetValue("InstallDir");
+            }
         }
     }
 }

@@ -52,8 +52,8 @@ namespace ZaldaTo.Tests
         }
 
         /// <summary>
-        /// A value as Mono's registry in that folder holds it on disk: a key that the code leaves
-        /// open keeps its own copy of the values in this process.
+        /// A value as Mono's registry in that folder holds it on disk, where another process wrote
+        /// it.
         /// </summary>
         public static string RegistryValue(string registry, string key, string name)
         {

@@ -26,14 +26,14 @@ namespace ZaldaTo
         public static void CleanUpRegistry()
             {
             object regValue = null;
-            string regKey2 = SetupConstants.DorlerenRegKey + "MapSource\\Products";
+            string mapSourceRegKey = SetupConstants.DorlerenRegKey + "MapSource\\Products";
 
-            RegistryKey key2 = Registry.LocalMachine.OpenSubKey(regKey2);
+            RegistryKey mapSourceKey = Registry.LocalMachine.OpenSubKey(mapSourceRegKey);
 
-            if (key2 != null)
+            if (mapSourceKey != null)
                 {
-                regValue = key2.GetValue("InstallDir");
-                key2.Close();
+                regValue = mapSourceKey.GetValue("InstallDir");
+                mapSourceKey.Close();
                 }
 
             // check if registry value empty or missing
@@ -41,7 +41,7 @@ namespace ZaldaTo
                 {
                 // A missing key, a missing value and an empty string all count as "not set" and
                 // trigger the default write.
-                if ((key2 == null) || (regValue == null) || (regValue.ToString() == String.Empty))
+                if ((mapSourceKey == null) || (regValue == null) || (regValue.ToString() == String.Empty))
                     {
                     try
                         {
@@ -53,9 +53,9 @@ namespace ZaldaTo
 
                         // CreateSubKey's handle is not used for the write; the key is reopened
                         // with write access before SetValue.
-                        RegistryKey key3 = Registry.LocalMachine.OpenSubKey(SetupConstants.DorlerenRegKey + @"Mapsource\Products\", true);
-                        key3.SetValue("InstallDir", SetupConstants.ProgramFilesPath, RegistryValueKind.String);
-                        key3.Close();
+                        RegistryKey mapSourceWritableKey = Registry.LocalMachine.OpenSubKey(SetupConstants.DorlerenRegKey + @"Mapsource\Products\", true);
+                        mapSourceWritableKey.SetValue("InstallDir", SetupConstants.ProgramFilesPath, RegistryValueKind.String);
+                        mapSourceWritableKey.Close();
                         }
                     catch (Exception x)
                         {
@@ -69,25 +69,25 @@ namespace ZaldaTo
                 }
 
             object dorlerenRegValue = null;
-            string regKey3 = SetupConstants.DorlerenRegKey + "BaseCamp";
+            string baseCampRegKey = SetupConstants.DorlerenRegKey + "BaseCamp";
 
-            RegistryKey key5 = Registry.LocalMachine.OpenSubKey(regKey3);
-            if (key5 != null)
+            RegistryKey baseCampKey = Registry.LocalMachine.OpenSubKey(baseCampRegKey);
+            if (baseCampKey != null)
                 {
-                dorlerenRegValue = key5.GetValue("InstallDir");
-                key5.Close();
+                dorlerenRegValue = baseCampKey.GetValue("InstallDir");
+                baseCampKey.Close();
                 }
 
             // Same rule as above, with the default folder being ProgramFilesPath plus "BaseCamp\".
-            if ((key5 == null) || (dorlerenRegValue == null) || (dorlerenRegValue.ToString() == String.Empty))
+            if ((baseCampKey == null) || (dorlerenRegValue == null) || (dorlerenRegValue.ToString() == String.Empty))
                 {
                 try
                     {
                     Registry.LocalMachine.CreateSubKey(SetupConstants.DorlerenRegKey).Close();
                     Registry.LocalMachine.CreateSubKey(SetupConstants.DorlerenRegKey + @"BaseCamp\").Close();
-                    RegistryKey key6 = Registry.LocalMachine.OpenSubKey(SetupConstants.DorlerenRegKey + @"BaseCamp\", true);
-                    key6.SetValue("InstallDir", SetupConstants.ProgramFilesPath + "BaseCamp\\", RegistryValueKind.String);
-                    key6.Close();
+                    RegistryKey baseCampWritableKey = Registry.LocalMachine.OpenSubKey(SetupConstants.DorlerenRegKey + @"BaseCamp\", true);
+                    baseCampWritableKey.SetValue("InstallDir", SetupConstants.ProgramFilesPath + "BaseCamp\\", RegistryValueKind.String);
+                    baseCampWritableKey.Close();
                     }
                 catch (Exception x)
                     {
